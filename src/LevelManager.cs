@@ -128,7 +128,7 @@ public class LevelManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Destroying objects does not decrease currentFruitsInGlass.
+    /// Destroys every fruit and sets currentFruitsInGlass back to zero.
     /// </summary>
     public void DestroyAllFruits() {
         for(int i = 0; i < fruitSpawners.childCount; i++) {
@@ -138,6 +138,7 @@ public class LevelManager : MonoBehaviour {
                 }
             }
         }        
+        currentFruitsInGlass = 0;
     }
 
     public void SetBackground(int backgroundIndex) {

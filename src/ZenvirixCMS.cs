@@ -390,9 +390,6 @@ public class ZenvirixCMS : MonoBehaviour
 		}
 		catch
 		{
-			// Off Android or when the call fails, the app quits here before the log line runs.
-			Application.Quit();
-
 			Debug.Log("IsInterstitialAvailable:   " + ID);
 		}				
 	}
