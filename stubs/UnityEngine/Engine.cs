@@ -53,7 +53,7 @@ namespace UnityEngine
 		{
 			foreach (var obj in roots.ToList()) Kill(obj);
 			roots.Clear(); doomed.Clear(); invokes.Clear(); routines.Clear(); contacts.Clear(); scenes.Clear();
-			pendingScene = null; now = 0; Time.time = 0;
+			pendingScene = null; now = 0;
 			SceneManager.Clear();
 			EventSystem.current = null;
 			Input.acceleration = Input.gyro.gravity = new Vector3(0, -1);
@@ -82,7 +82,6 @@ namespace UnityEngine
 		public static void Step(float deltaTime)
 		{
 			now += deltaTime;
-			Time.time = (float)now;
 			Time.deltaTime = deltaTime;
 			foreach (var behaviour in Scripts().Where(b => !b.started))
 			{

@@ -31,8 +31,6 @@ namespace UnityEngine
 		public static GameObject Instantiate(GameObject original, Transform parent)
 		{
 			var copy = new GameObject(original.name + "(Clone)");
-			copy.tag = original.tag;
-			copy.activeSelf = original.activeSelf;
 			copy.transform.SetParent(parent);
 			foreach (var part in original.components.Where(c => !(c is Transform)))
 			{
@@ -40,7 +38,6 @@ namespace UnityEngine
 				if (clone is MonoBehaviour behaviour) behaviour.awake = behaviour.started = behaviour.live = false;
 				copy.Attach(clone);
 			}
-			foreach (Transform child in original.transform) Instantiate(child.gameObject, copy.transform).name = child.name;
 			return copy;
 		}
 	}
