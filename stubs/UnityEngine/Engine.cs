@@ -32,7 +32,7 @@ namespace UnityEngine
 		static List<MonoBehaviour> Scripts() => Objects().SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToList();
 
 		/// <summary>Calls a script method by name with an argument converted to its parameter type, if it has that method.</summary>
-		public static bool Call(MonoBehaviour behaviour, string methodName, object value = null)
+		internal static bool Call(MonoBehaviour behaviour, string methodName, object value = null)
 		{
 			var method = behaviour.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (method == null) return false;
