@@ -123,14 +123,15 @@ public class DrinkControlls : MonoBehaviour {
         transform.rotation = Quaternion.Euler(Vector3.zero);
         foamHolder.transform.rotation = transform.rotation;
 
-        // Only after the drink is finished can a shake start a refill.
+        // Only after the drink is finished or spilled can a shake start a refill.
         shakeAnimator.Play("Show", 0, 0f);
         canShake = true;
     }
 
     /// <summary>
-    /// Leaving both side exits while drinking cancels the drink and resets the glass to empty. The
-    /// flags are cleared again on re-entry and after each refill.
+    /// Leaving both side exits while drinking cancels the drink and resets the glass to empty, to
+    /// wait for a shake as after a finished drink. The flags are cleared again on re-entry and
+    /// after each refill.
     /// </summary>
     void OnTriggerExit2D(Collider2D coll) {
         if(coll.tag == "LeftExit" && canDrink) {
@@ -145,7 +146,18 @@ public class DrinkControlls : MonoBehaviour {
             canDrink = false;
             StopCoroutine("FinishDrink");
             GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -1200);
+            foamHolder.GetComponent<RectTransform>().anchoredPosition = GetComponent<RectTransform>().anchoredPosition;
             transform.transform.eulerAngles = Vector3.zero;
+            foamHolder.transform.rotation = transform.rotation;
+
+            if(LevelManager.Instance.selectedDrinkType == 1) {
+                SoundManager.soundManager.StopSound(SoundManager.soundManager.sodaSound);
+            } else if(LevelManager.Instance.selectedDrinkType == 2) {
+                SoundManager.soundManager.StopSound(SoundManager.soundManager.beerSound);
+            }
+
+            shakeAnimator.Play("Show", 0, 0f);
+            canShake = true;
         }
 
         if(coll.name == "DrinkingCollider") {
@@ -218,8 +230,8 @@ public class DrinkControlls : MonoBehaviour {
             SoundManager.soundManager.StopSound(SoundManager.soundManager.fillingDrinkBeer);
         }
 
-        // Soda and beer keep a looping fizz sound while the glass has liquid; FinishDrink stops
-        // it.
+        // Soda and beer keep a looping fizz sound while the glass has liquid; FinishDrink and a
+        // spill stop it.
         if(LevelManager.Instance.selectedDrinkType == 1) {
             SoundManager.soundManager.PlaySound(SoundManager.soundManager.sodaSound);
         } else if(LevelManager.Instance.selectedDrinkType == 2) {

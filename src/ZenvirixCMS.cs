@@ -163,6 +163,7 @@ public class ZenvirixCMS : MonoBehaviour
 				
 			case "NotReady":
 				Debug.Log("BANNER UNAVAILABLE");
+				bannerReady = false;
 				break;
 				
 			default:

@@ -85,15 +85,17 @@ public class LevelTests : Game
 	}
 
 	[Fact]
-	public void LeavingBothSideExitsWhileDrinkingCancelsTheDrink()
+	public void LeavingBothSideExitsWhileDrinkingCancelsTheDrinkAndWaitsForAShake()
 	{
-		ToLevel(0);
+		ToLevel(1);
 		Until(() => Drink.canDrink);
 		Play("touch Drink LeftExit", "touch Drink RightExit", "untouch Drink LeftExit");
 		Assert.True(Drink.canDrink);
-		Play("untouch Drink RightExit");
+		var lines = Play("untouch Drink RightExit");
 		Assert.False(Drink.canDrink);
 		Assert.Equal(new Vector2(0, -1200), Rect("Drink").anchoredPosition);
+		Assert.Equal(new[] { "stop sodaSound", "anim LevelManager/ShakePrompt Show" }, lines);
+		Assert.Contains("sound fillingDrinkSoda", Play("tilt 1", "wait 0.1"));
 	}
 
 	static int Fruits => Enumerable.Range(0, 3).Sum(i => Find("LevelManager/FruitSpawners/Spawner" + i).transform.childCount);
