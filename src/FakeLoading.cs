@@ -36,12 +36,9 @@ public class FakeLoading : MonoBehaviour {
         // After each scene load, moves the popup parts to one unit in front of the main camera at
         // x and y 0, so they render in front of the new scene.
         if(transform.GetChild(0).GetChild(0).position.z != Camera.main.transform.position.z + 1) {
-            float xPos = 0;
-            float yPos = 0;
-
             Transform loadingTextHolder = transform.GetChild(0).GetChild(0);
 
-            Vector3 loadingPosition = new Vector3(xPos, yPos, Camera.main.transform.position.z + 1);
+            Vector3 loadingPosition = new Vector3(0, 0, Camera.main.transform.position.z + 1);
             transform.GetChild(0).GetChild(1).position = loadingPosition;
             loadingTextHolder.position = loadingPosition;
         }

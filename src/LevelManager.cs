@@ -116,7 +116,7 @@ public class LevelManager : MonoBehaviour {
         // either way.
         if(currentFruitsInGlass < maxFruits) {
             int randomSpawner = Random.Range(0, fruitSpawners.childCount);
-            GameObject tempFruit = Instantiate(fruits[i], fruitSpawners.GetChild(randomSpawner));
+            Instantiate(fruits[i], fruitSpawners.GetChild(randomSpawner));
             currentFruitsInGlass++;
         } else {
             maxFruitReachedAnimator.Play("MaxFruitReached", 0, 0f);
