@@ -147,7 +147,7 @@ public class DrinkControlls : MonoBehaviour {
             StopCoroutine("FinishDrink");
             GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -1200);
             foamHolder.GetComponent<RectTransform>().anchoredPosition = GetComponent<RectTransform>().anchoredPosition;
-            transform.transform.eulerAngles = Vector3.zero;
+            transform.eulerAngles = Vector3.zero;
             foamHolder.transform.rotation = transform.rotation;
 
             if(LevelManager.Instance.selectedDrinkType == 1) {
@@ -284,7 +284,7 @@ public class DrinkControlls : MonoBehaviour {
             Physics2D.gravity = new Vector2(9.81f * Input.gyro.gravity.x, 9.81f * Input.gyro.gravity.y);
         }
         else {
-            Physics2D.gravity = new Vector3(0, -9.81f);
+            Physics2D.gravity = new Vector2(0, -9.81f);
         }
     }
 }
