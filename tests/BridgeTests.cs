@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 17 to 19: the fake loading and the bridge to the phone's native side.</summary>
+/// <summary>The fake loading and the bridge to the phone's native side.</summary>
 public class BridgeTests : Game
 {
 	static GameObject Popup => Find("FakeLoading/Popup");

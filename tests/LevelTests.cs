@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 6 to 16: the glass, the fruit, the backgrounds, the menus and the way back.
+/// <summary>The glass, the fruit, the backgrounds, the menus and the way back.
 /// Drinks 0, 1 and 2 are of type regular, soda and beer.</summary>
 public class LevelTests : Game
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1 to 5: the splash and the drink menu.</summary>
+/// <summary>The splash and the drink menu.</summary>
 public class MenuTests : Game
 {
 	[Theory]
